@@ -207,7 +207,7 @@ namespace FlickrExplorer
 			string FilePath = e.Link.LinkData as string ;
 			// Opens the existing file with its shell-associated program; the file must still exist
 			// at click time.
-			Process.Start( FilePath ) ;
+			System.Diagnostics.Process.Start( FilePath ) ;
 		}
 
 		private void chkAutomaticallyRename_CheckedChanged(object sender, System.EventArgs e)
