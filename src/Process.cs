@@ -367,7 +367,7 @@ namespace FlickrExplorer
 						Application.DoEvents();
 					}
 
-					lastPhotoCount = currentLastPhotoNumber + 1;
+					lastPhotoCount = currentLastPhotoNumber;
 				}
 			}
 			catch(IndexOutOfRangeException)
@@ -559,7 +559,7 @@ namespace FlickrExplorer
 			float totalCheckedPhotosCount = PhotosList.CheckedItems.Count;
 			// The loop goes through pages of the photoset and matches each checked item by photo
 			// ID.
-			double pagesCount = Math.Ceiling( (double)(totalCheckedPhotosCount / PhotosPerPage) );
+			double pagesCount = Math.Ceiling( (double)PhotosList.Items.Count / PhotosPerPage );
 
 			for(int i = 1; i<=pagesCount; i++)
 			{

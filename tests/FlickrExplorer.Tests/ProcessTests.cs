@@ -56,6 +56,18 @@ namespace FlickrExplorer.Tests
 			}
 		}
 
+		/// <summary>
+		/// The photoset "bulk/Big" of 502 photos, black and white in turn, so that a thumbnail
+		/// taken from a neighbour shows.
+		/// </summary>
+		private void WriteBigPhotoset()
+		{
+			for (int i = 0; i < 502; i++)
+			{
+				WritePhoto("bulk/Big/p" + i.ToString("000"), i % 2 == 0 ? Color.Black : Color.White);
+			}
+		}
+
 		private string[] Tags()
 		{
 			return photos.Items.Cast<ListViewItem>().Select(item => (string)item.Tag).ToArray();
@@ -106,6 +118,16 @@ namespace FlickrExplorer.Tests
 		}
 
 		[Fact]
+		public void PopulatePhotosList_GivesThePhotosOfTheSecondPageTheirOwnThumbnails()
+		{
+			WriteBigPhotoset();
+			process.populatePhotosList(ref photos, "bulk/Big", 502);
+
+			Assert.Equal(502, photos.Items.Count);
+			AssertEachThumbnailIsItsOwnPhoto();
+		}
+
+		[Fact]
 		public void PopulatePhotoStream_ListsEveryPhotoOfTheMember()
 		{
 			process.populatePhotoStream(ref photos, "alice");
@@ -139,6 +161,17 @@ namespace FlickrExplorer.Tests
 			Assert.Equal(new[] { "sea.jpg" }, Directory.GetFiles(target).Select(Path.GetFileName));
 			Assert.Equal(Photo("alice/Holidays/sea"), Saved("sea.jpg"));
 			Assert.False(photos.Items[1].Checked);
+		}
+
+		[Fact]
+		public void SaveAs_WritesACheckedPhotoOfTheSecondPage()
+		{
+			WriteBigPhotoset();
+			process.populatePhotosList(ref photos, "bulk/Big", 502);
+			photos.Items[501].Checked = true;
+			process.saveAs(target, photos);
+
+			Assert.Equal(Photo("bulk/Big/p501"), Saved("p501.jpg"));
 		}
 
 		[Fact]
