@@ -699,11 +699,17 @@ namespace FlickrExplorer
 									StreamWriter stWrtStream = new StreamWriter(completePath);
 									BinaryReader binRdr	= new BinaryReader(stream);	
 									BinaryWriter binWtr	= new BinaryWriter(stWrtStream.BaseStream);
-									Byte[] strct        = binRdr.ReadBytes(Convert.ToInt32(stream.Length));
-									binWtr.Write(strct);
-									binWtr.Close();
-									binRdr.Close();
-									stream.Close();
+									try
+									{
+										Byte[] strct        = binRdr.ReadBytes(Convert.ToInt32(stream.Length));
+										binWtr.Write(strct);
+									}
+									finally
+									{
+										binWtr.Close();
+										binRdr.Close();
+										stream.Close();
+									}
 
 									// Overwrite applies to a single file unless AlwaysOverwrite is
 									// set, so the next clash asks again.
