@@ -169,7 +169,7 @@ namespace FlickrExplorer
 					token = cfg.AuthToken;
 					// A stored token lets the client be built already signed in, without the
 					// browser step.
-					flickr = new Flickr(cfg.APIKey, SharedSecret.ToString(), token.Token);
+					flickr = new Flickr(cfg.APIKey, SharedSecret, token.Token);
 
 					SetProxy();
 				}
