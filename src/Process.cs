@@ -605,7 +605,7 @@ namespace FlickrExplorer
 								Application.DoEvents();
 					
 								// The file name comes straight from the photo title. Titles that
-								// repeat within one folder end up in the rename path above.
+								// repeat within one folder end up in the rename path below.
 								completePath = selectedPath + @"\" + photo.Title + photoFormat;
 
 								#region OverWriting process
